@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BallTrail : MSingleton<BallTrail>
+{
+    public Material redMat;
+
+    public void BeRed()
+    {
+        renderer.material = redMat;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PianoKey : MonoBehaviour
+{
+    public void PlayEffect()
+    {
+        GetComponent<AudioSource>().Play();
+    }
+}

@@ -1,0 +1,8 @@
+public enum ThemeType
+{
+    Default,
+    Horse01,
+    Glow02,
+    BasketBall01,
+    BasketBall02,
+}
