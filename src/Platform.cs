@@ -12,15 +12,50 @@ public static class Platform
     /// </summary>
     public static int VideoAdsType;
 
-    public static bool GetIsTypeA() { return ABGroup.GetIsTypeA(); }
-    public static void ShowAdsBanner() { AdNetwork.ShowBanner(); }
-    public static void HideAdsBanner() { AdNetwork.HideBanner(); }
-    public static bool IsBannerAdsReady() { return AdNetwork.BannerReady; }
-    public static bool IsInterstitialAdReady() { return AdNetwork.InterstitialReady; }
-    public static void ShowAdsInterstitial() { AdNetwork.ShowInterstitial(); }
-    public static bool IsVideoAdsReady() { return AdNetwork.VideoReady; }
-    public static void Vibrate(long milliseconds) { Vibration.Vibrate(milliseconds); }
-    public static void Billing(string sku) { StoreBilling.Purchase(sku); }
+    public static bool GetIsTypeA()
+    {
+        return ABGroup.GetIsTypeA();
+    }
+
+    public static void ShowAdsBanner()
+    {
+        AdNetwork.ShowBanner();
+    }
+
+    public static void HideAdsBanner()
+    {
+        AdNetwork.HideBanner();
+    }
+
+    public static bool IsBannerAdsReady()
+    {
+        return AdNetwork.BannerReady;
+    }
+
+    public static bool IsInterstitialAdReady()
+    {
+        return AdNetwork.InterstitialReady;
+    }
+
+    public static void ShowAdsInterstitial()
+    {
+        AdNetwork.ShowInterstitial();
+    }
+
+    public static bool IsVideoAdsReady()
+    {
+        return AdNetwork.VideoReady;
+    }
+
+    public static void Vibrate(long milliseconds)
+    {
+        Vibration.Vibrate(milliseconds);
+    }
+
+    public static void Billing(string sku)
+    {
+        StoreBilling.Purchase(sku);
+    }
 
     public static void ShowVideoAds()
     {

@@ -56,11 +56,9 @@ public static class StoreBilling
 {
     /// <summary>For a test only: the items owned.</summary>
     public static readonly HashSet<string> Owned = new HashSet<string>();
-    public static readonly List<string> Asked = new List<string>();
 
     public static bool Purchase(string sku)
     {
-        Asked.Add(sku);
         Debug.Log("billing: purchase " + sku + " -> unpaid");
         return false;
     }
@@ -73,11 +71,8 @@ public static class StoreBilling
 
 public static class Vibration
 {
-    public static readonly List<long> Done = new List<long>();
-
     public static void Vibrate(long milliseconds)
     {
-        Done.Add(milliseconds);
         Debug.Log("vibrate: " + milliseconds + " ms");
     }
 }

@@ -64,6 +64,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A registered prefab is built afresh by its builder; any other object gets a blank copy.
+        /// Only objects and their components are copied.
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -425,7 +426,7 @@ namespace UnityEngine
     public class Material : Object
     {
         public Color color = new Color(1f, 1f, 1f);
-        public readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        private readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
         public void SetTexture(string propertyName, Texture texture)
         {
@@ -573,13 +574,7 @@ namespace UnityEngine
 
         internal static Object Copy(Object original)
         {
-            GameObject go = original as GameObject ?? (original as Component)?.gameObject;
-            if (go == null)
-            {
-                Object copy = (Object)Activator.CreateInstance(original.GetType());
-                copy.name = original.name;
-                return copy;
-            }
+            GameObject go = original as GameObject ?? ((Component)original).gameObject;
             GameObject clone = prefabs.TryGetValue(go, out Func<GameObject> build) ? build() : new GameObject(go.name);
             clone.SetActive(go.activeSelf);
             return original is GameObject ? clone : clone.components.First(c => c.GetType() == original.GetType());

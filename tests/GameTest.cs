@@ -21,7 +21,6 @@ public abstract class GameTest
         AdNetwork.VideoReady = true;
         AdNetwork.VideoSkipped = false;
         StoreBilling.Owned.Clear();
-        StoreBilling.Asked.Clear();
         Launch();
     }
 
