@@ -20,7 +20,9 @@ public abstract class GameTest
         AdNetwork.InterstitialReady = true;
         AdNetwork.VideoReady = true;
         AdNetwork.VideoSkipped = false;
+        AdNetwork.Shown.Clear();
         StoreBilling.Owned.Clear();
+        Analytics.Events.Clear();
         Launch();
     }
 
