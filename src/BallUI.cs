@@ -22,8 +22,7 @@ public class BallUI : UIFrame.BaseUI {
         base.Init();
         currBallCount = 0;
         SpawnItems();
-        // Only the data-change listener is removed in Hide, so this selection listener stays
-        // registered after Hide, and each later Init adds it once more.
+        // Hide removes both listeners, so each Init adds them once.
         Messenger.AddListener<int>("Messenger_ChangeSelectBall", SelectBall);
         Messenger.AddListener<int, BallData>("Messenger_BallSkinDataChange", ValueChange);
         uiScrollView.ResetPosition();
@@ -32,6 +31,7 @@ public class BallUI : UIFrame.BaseUI {
 
     public override void Hide() {
         base.Hide();
+        Messenger.RemoveListener<int>("Messenger_ChangeSelectBall", SelectBall);
         Messenger.RemoveListener<int, BallData>("Messenger_BallSkinDataChange", ValueChange);
         DespawnItems();
         ballSkinItemsDic.Clear();

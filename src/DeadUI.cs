@@ -160,13 +160,14 @@ public class DeadUI : UIFrame.BaseUI {
         //new deadUI
         completePercentLabel.text = "Complete " + Mathf.Clamp(deadUILevel.GetPrecess(), 1, 99) + "%";
 
-        // The comparison is always against the story best, even in endless mode.
-        if (MSingleton<UIFrame.UIManager>.Instance.GetCurrScore() >= PlayerPrefsManger.BESTSCORE_STORY) {
+        // The comparison is against the best of the current mode.
+        int bestScore = GameController.CurrGameType == GameType.Endless ? PlayerPrefsManger.BESTSCORE_Endless : PlayerPrefsManger.BESTSCORE_STORY;
+        if (MSingleton<UIFrame.UIManager>.Instance.GetCurrScore() >= bestScore) {
             //PlayNewBestTip
             NGUITools.SetActive(bestScoreUILabel.gameObject, false);
             NGUITools.SetActive(newBestObj, true);
-            newBestLabel1.text = Mathf.Max(PlayerPrefsManger.BESTSCORE_STORY, MSingleton<UIFrame.UIManager>.Instance.GetCurrScore()).ToString();
-            newBestLabel2.text = Mathf.Max(PlayerPrefsManger.BESTSCORE_STORY, MSingleton<UIFrame.UIManager>.Instance.GetCurrScore()).ToString();
+            newBestLabel1.text = Mathf.Max(bestScore, MSingleton<UIFrame.UIManager>.Instance.GetCurrScore()).ToString();
+            newBestLabel2.text = Mathf.Max(bestScore, MSingleton<UIFrame.UIManager>.Instance.GetCurrScore()).ToString();
 
             Invoke("PlayNewBestTip", 0.5f);
 

@@ -82,6 +82,11 @@ public class JobTests : GameTest
         Assert.True(deadUI.ContinueBtn.activeInHierarchy);
         Assert.False(deadUI.tapToRestartLabel.activeInHierarchy);
         Assert.True(Shown(deadUI.noAdsBtn));
+        Do("wait 1", "click mask");
+        GameController.CurrGameType = GameType.Endless;
+        Do("fall", "land Fail", "wait 0.4");
+        Assert.True(deadUI.newBestObj.activeSelf);
+        Assert.Equal("1", deadUI.newBestLabel1.text);
     }
 
     [Fact]
@@ -176,5 +181,7 @@ public class JobTests : GameTest
         Assert.True(scene.ballUI.gameObject.activeSelf);
         Do("wait 0.2");
         Assert.False(scene.ballUI.gameObject.activeSelf);
+        Messenger.Broadcast("Messenger_ChangeSelectBall", 0);
+        Assert.True(Shown(scene.skins[0]));
     }
 }
