@@ -34,7 +34,7 @@ public class Ball : MSingleton<Ball>
     /// pass register later.
     /// </summary>
     private float yOffset = 0f;
-    private float oriyYoffset = 0f;
+    private float oriYoffset = 0f;
     private int superContinousCount = 3;
     private float speedUpYoffset = -5f;
     private Animation mAnima;
@@ -366,7 +366,7 @@ public class Ball : MSingleton<Ball>
                     accPassCount = 0;
                     isAcc = false;
                     mCollider.enabled = true;
-                    yOffset = oriyYoffset;
+                    yOffset = oriYoffset;
                 }
                 // The red look is applied on the first accelerated pass, not on pickup.
                 if (!isBeRed)

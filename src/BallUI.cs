@@ -57,12 +57,12 @@ public class BallUI : UIFrame.BaseUI {
                 tmpItemTra.localScale = Vector3.one;
 
 
-                BallSkinItem tmpBallSkinTtem = tmpItemTra.GetComponent<BallSkinItem>();
+                BallSkinItem tmpBallSkinItem = tmpItemTra.GetComponent<BallSkinItem>();
                 
-                tmpBallSkinTtem.Init(itemid);
-                ballSkinItemsDic.Add(itemid, tmpBallSkinTtem);
+                tmpBallSkinItem.Init(itemid);
+                ballSkinItemsDic.Add(itemid, tmpBallSkinItem);
 
-                if (tmpBallSkinTtem.IsGet) {
+                if (tmpBallSkinItem.IsGet) {
                     currBallCount++;
                 }
             }
@@ -79,9 +79,9 @@ public class BallUI : UIFrame.BaseUI {
     private void DespawnItems() {
         // Despawning does not empty the dictionary. Hide clears it afterwards, and Init needs it
         // empty so the items get spawned again.
-        foreach (var tmpBallSkinTtem in ballSkinItemsDic) {
-            tmpBallSkinTtem.Value.Hide();
-            PoolManager.Pools["Pool_UI"].Despawn(tmpBallSkinTtem.Value.transform, true);
+        foreach (var tmpBallSkinItem in ballSkinItemsDic) {
+            tmpBallSkinItem.Value.Hide();
+            PoolManager.Pools["Pool_UI"].Despawn(tmpBallSkinItem.Value.transform, true);
         }
     }
 

@@ -158,7 +158,7 @@ public class DeadUI : UIFrame.BaseUI {
         }
 
         //new deadUI
-        completePercentLabel.text = "Complete " + Mathf.Clamp(deadUILevel.GetPrecess(), 1, 99) + "%";
+        completePercentLabel.text = "Complete " + Mathf.Clamp(deadUILevel.GetProcessPercent(), 1, 99) + "%";
 
         // The comparison is against the best of the current mode.
         int bestScore = GameController.CurrGameType == GameType.Endless ? PlayerPrefsManger.BESTSCORE_Endless : PlayerPrefsManger.BESTSCORE_STORY;

@@ -22,7 +22,7 @@ public class DeadUILevel : MonoBehaviour
     /// <summary>
     /// The process as a whole percent.
     /// </summary>
-    public int GetPrecess()
+    public int GetProcessPercent()
     {
         return Mathf.RoundToInt(process * 100f);
     }
