@@ -31,7 +31,7 @@ public class Ball : MSingleton<Ball>
 
     /// <summary>
     /// Added to the ball's y before the pass test; a negative value during acceleration makes a
-    /// pass register later.
+    /// pass register earlier, while the ball is still above the platform.
     /// </summary>
     private float yOffset = 0f;
     private float oriYoffset = 0f;

@@ -110,7 +110,7 @@ public class DeadUI : UIFrame.BaseUI {
             bestScoreUILabel.text = "Best:" + Mathf.Max(PlayerPrefsManger.BESTSCORE_Endless, MSingleton<UIFrame.UIManager>.Instance.GetCurrScore());
             NGUITools.SetActive(stageUILabel.gameObject, false);
         } else {
-            bestScoreUILabel.text = "Best:" + Mathf.Max(PlayerPrefsManger.BESTSCORE_STORY, MSingleton<UIFrame.UIManager>.Instance.GetCurrScore()); ;
+            bestScoreUILabel.text = "Best:" + Mathf.Max(PlayerPrefsManger.BESTSCORE_STORY, MSingleton<UIFrame.UIManager>.Instance.GetCurrScore());
             NGUITools.SetActive(stageUILabel.gameObject, false);
 
             deadUILevel.SetProcess(PlayerPrefsManger.CURRLEVEL, MSingleton<PlatformManager>.Instance.GetProcess);
